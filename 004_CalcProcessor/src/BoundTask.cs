@@ -143,7 +143,7 @@ namespace CalcProcessor
             }
 
             // The matrix is passed in augmented form, with the last column as the right-hand side.
-            return MGauss.a(SLAE);
+            return MGauss.Gauss(SLAE);
         }
 
         /// <summary>

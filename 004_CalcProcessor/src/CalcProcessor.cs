@@ -158,7 +158,7 @@ namespace CalcProcessor
                 var KB = Kb;
                 var KB2 = KB;
                 printMatrix(KB2, "result\\kb_" + Convert.ToString(Iteration) + "." + "txt");
-                var ks = MGauss.a(KB2);
+                var ks = MGauss.Gauss(KB2);
                 var KS = ks;
                 printArray(KS, "result\\ks_" + Convert.ToString(Iteration) + "." + "txt");
 

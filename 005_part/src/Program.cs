@@ -248,16 +248,16 @@ static internal class Program
             double x = (double)i / (double)(M-1);
             // Compares against the closed-form solutions for each boundary-value set. NaN is
             // tested explicitly because a NaN error would pass the "> 1e-7" test.
-            ek1[i] = 2*Math.Exp(x) - x - 1 - R1x[0,i];
-            ekx1[i] = 3*Math.Exp(x) - x - 1 - R2x[0, i];
+            ek1[i] = 2*Math.Exp(x) - x - 1 - R1x[1, i];
+            ekx1[i] = 3*Math.Exp(x) - x - 1 - R2x[1, i];
             if ((Math.Abs(ek1[i]) > 1e-7 || double.IsNaN(ek1[i])))
             {
-                Console.WriteLine("FAILED abs(" + Convert.ToString(ek1[i]) + ") < 1e-7 | i = " + Convert.ToString(i) + " R1x = " + Convert.ToString(R1x[0, i]));
+                Console.WriteLine("FAILED abs(" + Convert.ToString(ek1[i]) + ") < 1e-7 | i = " + Convert.ToString(i) + " R1x = " + Convert.ToString(R1x[1, i]));
                 l1 = false;
             }
             if ((Math.Abs(ekx1[i]) > 1e-7 || double.IsNaN(ekx1[i])))
             {
-                Console.WriteLine("FAILED abs(" + Convert.ToString(ekx1[i]) + ") < 1e-7 | i = " + Convert.ToString(i) + " R2x = " + Convert.ToString(R2x[0, i]));
+                Console.WriteLine("FAILED abs(" + Convert.ToString(ekx1[i]) + ") < 1e-7 | i = " + Convert.ToString(i) + " R2x = " + Convert.ToString(R2x[1, i]));
                 l1 = false;
             }
         }
@@ -271,16 +271,16 @@ static internal class Program
             for (int i = 0; i < M; i++)
             {
                 double x = (double)i / (double)(M - 1);
-                ek2[i] = 2 * Math.Exp(x) * x - Math.Exp(x) * (Math.Exp(1) + 3) / Math.Exp(1) + x + 2 - R1x[1, i];
-                ekx2[i] = 3 * Math.Exp(x) * x - Math.Exp(x) * (3 * Math.Exp(1) + 2) / Math.Exp(1) + x + 2 - R2x[1, i];
+                ek2[i] = 2 * Math.Exp(x) * x - Math.Exp(x) * (Math.Exp(1) + 3) / Math.Exp(1) + x + 2 - R1x[2, i];
+                ekx2[i] = 3 * Math.Exp(x) * x - Math.Exp(x) * (3 * Math.Exp(1) + 2) / Math.Exp(1) + x + 2 - R2x[2, i];
                 if ((Math.Abs(ek2[i]) > 1e-7 || double.IsNaN(ek2[i])))
                 {
-                    Console.WriteLine("FAILED abs(" + Convert.ToString(ek2[i]) + ") < 1e-7 | i = " + Convert.ToString(i) + " R1y = " + Convert.ToString(R1x[1, i]));
+                    Console.WriteLine("FAILED abs(" + Convert.ToString(ek2[i]) + ") < 1e-7 | i = " + Convert.ToString(i) + " R1y = " + Convert.ToString(R1x[2, i]));
                     l2 = false;
                 }
                 if ((Math.Abs(ekx2[i]) > 1e-7 || double.IsNaN(ekx2[i])))
                 {
-                    Console.WriteLine("FAILED abs(" + Convert.ToString(ekx2[i]) + ") < 1e-7 | i = " + Convert.ToString(i) + " R2y = " + Convert.ToString(R2x[1, i]));
+                    Console.WriteLine("FAILED abs(" + Convert.ToString(ekx2[i]) + ") < 1e-7 | i = " + Convert.ToString(i) + " R2y = " + Convert.ToString(R2x[2, i]));
                     l2 = false;
                 }
             }
@@ -350,10 +350,10 @@ static internal class Program
     {
         int L = A.GetLength(0);
         int l = A.GetLength(1);
-        double[] x1 = MGauss.MGauss(A);
+        double[] x1 = MGauss.Gauss(A);
         double det1;
         double[] x2;
-            var tres = MGauss.MGauss(A, true);
+            var tres = MGauss.Gauss(A, true);
             x2 = tres.Field0;
             det1 = tres.Field1;
         // This copy is taken before the other solver calls, so d1 can show whether any of them
@@ -362,7 +362,7 @@ static internal class Program
         
         int[] IND = MGauss.CreateIndexArray(L);
         int[] NTM_IND = MGauss.MatrixCopy<int>(IND);
-        double[] x3 = MGauss.MGauss(IND, A, false, false, true, 0).Field0;
+        double[] x3 = MGauss.Gauss(IND, A, false, false, true, 0).Field0;
         double[,] AB;
         int ChangeI;
         int[] IND3;
@@ -372,7 +372,7 @@ static internal class Program
         AB = CRes.Field2;
         double det3;
         double[] x4;
-            var tres3 = MGauss.MGauss(IND3, AB, true, true, false, ChangeI);
+            var tres3 = MGauss.Gauss(IND3, AB, true, true, false, ChangeI);
             x4 = tres3.Field0;
             det3 = tres3.Field1;
 

@@ -100,6 +100,8 @@ namespace XmlIOsystem
         private void InputDataForm_Resize(object sender, EventArgs e)
         {
             EditTabs.Size = ClientSize;
+            // Under Mono auto-scaling raises Resize inside InitializeComponent, before XmlData is made.
+            if (XmlData.Datas == null) return;
             for (int i = 0; i < EditTabs.TabCount; i++)
             {
                 XmlData.Datas[i].Size = EditTabs.TabPages[EditTabs.SelectedIndex].ClientSize;

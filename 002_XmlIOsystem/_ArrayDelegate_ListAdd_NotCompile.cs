@@ -1,0 +1,1 @@
+            Container.Add(%number%, new FuncsStruct(delegate(double x, double L) { return %delegate%; }, %MinCountOfPoint%));
