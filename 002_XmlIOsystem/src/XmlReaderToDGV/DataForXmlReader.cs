@@ -139,10 +139,16 @@ namespace XmlReaderToDGV
             // A struct's fields cannot be captured by an anonymous method, so the data set is
             // copied to a local first.
             DataSet aDS = DS;
+            DataGridView[] aDatas = Datas;
             // The data set is emptied before the dialog opens, so cancelling the dialog still
             // leaves every bound grid empty.
             DS.Clear();
-            return FileIO(new OpenFileDialog(), delegate(string FileName) { aDS.ReadXml(FileName); } );
+            return FileIO(new OpenFileDialog(), delegate(string FileName) {
+                aDS.ReadXml(FileName);
+                // Under Mono the last row read stays shown as the new-row placeholder, which
+                // OutputClass skips, until the grid makes its placeholder anew.
+                foreach (DataGridView D in aDatas) { D.AllowUserToAddRows = false; D.AllowUserToAddRows = true; }
+            } );
         }
         
         public bool SaveToFile()
