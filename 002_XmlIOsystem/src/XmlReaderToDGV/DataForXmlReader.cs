@@ -144,10 +144,11 @@ namespace XmlReaderToDGV
             // leaves every bound grid empty.
             DS.Clear();
             return FileIO(new OpenFileDialog(), delegate(string FileName) {
+                // Under Mono, rows read while a grid offers its new row leave the last one shown as
+                // that placeholder, which OutputClass skips, so the new row is offered after reading.
+                foreach (DataGridView D in aDatas) D.AllowUserToAddRows = false;
                 aDS.ReadXml(FileName);
-                // Under Mono the last row read stays shown as the new-row placeholder, which
-                // OutputClass skips, until the grid makes its placeholder anew.
-                foreach (DataGridView D in aDatas) { D.AllowUserToAddRows = false; D.AllowUserToAddRows = true; }
+                foreach (DataGridView D in aDatas) D.AllowUserToAddRows = true;
             } );
         }
         
