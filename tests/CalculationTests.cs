@@ -3,7 +3,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using BarsCalculator;
 using XmlIOsystem;
 using Xunit;
 
@@ -17,20 +16,17 @@ namespace Tests
         /// </summary>
         static double[] Calculate(string model, out int passes)
         {
-            MainForm main;
-            InputDataForm form = Ui.OpenDataForm(out main);
-            try
+            Ui.WithDataForm((form, main) =>
             {
                 if (Directory.Exists("result")) Directory.Delete("result", true);
                 Ui.Load(form, model);
                 var tabs = (TabControl)form.Controls["EditTabs"];
                 for (int i = 0; i < tabs.TabCount; i++) { tabs.SelectedIndex = i; Application.DoEvents(); }
                 Ui.Click(form, "Рассчитать");
-                passes = Directory.GetFiles("result", "d_*.txt").Length;
-                return File.ReadAllText(Path.Combine("result", "ks_" + (passes - 1) + ".txt"))
-                    .Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-            }
-            finally { Ui.Close(main); }
+            });
+            passes = Directory.GetFiles("result", "d_*.txt").Length;
+            return File.ReadAllText(Path.Combine("result", "ks_" + (passes - 1) + ".txt"))
+                .Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
         }
 
         static double LastCriterion(int passes)

@@ -51,16 +51,26 @@ namespace Tests
         }
 
         /// <summary>
-        /// Opens the data form as BarsCalculator does, from the main window's button.
+        /// Opens the data form as BarsCalculator does, from the main window's button, runs the job
+        /// on it, and closes every window afterwards.
         /// </summary>
-        public static InputDataForm OpenDataForm(out MainForm main)
+        public static void WithDataForm(Action<InputDataForm, MainForm> job)
         {
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
-            main = new MainForm();
-            main.Show();
-            ((Button)main.Controls["ExecutePreprocessor"]).PerformClick();
-            Application.DoEvents();
-            return Application.OpenForms.OfType<InputDataForm>().Last();
+            var main = new MainForm();
+            try
+            {
+                main.Show();
+                ((Button)main.Controls["ExecutePreprocessor"]).PerformClick();
+                Application.DoEvents();
+                job(Application.OpenForms.OfType<InputDataForm>().Last(), main);
+            }
+            finally
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Close();
+                main.Dispose();
+                Application.DoEvents();
+            }
         }
 
         public static void Click(InputDataForm form, string text)
@@ -93,13 +103,6 @@ namespace Tests
             File.WriteAllText(path, xml);
             Answer(DialogResult.OK, path);
             Click(form, "Загрузить");
-        }
-
-        public static void Close(MainForm main)
-        {
-            foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Close();
-            main.Dispose();
-            Application.DoEvents();
         }
     }
 
