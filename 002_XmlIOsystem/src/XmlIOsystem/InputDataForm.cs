@@ -402,7 +402,8 @@ namespace XmlIOsystem
         /// </summary>
         private void CellParsingFunc(object sender, DataGridViewCellValidatingEventArgs e)
         {
-            if (e == null || e.FormattedValue == null) return;
+            // An empty cell, such as that of the new row, holds no function yet to compile.
+            if (e == null || e.FormattedValue == null || e.FormattedValue.ToString() == "") return;
 
             object Value = e.FormattedValue;
             e.Cancel = false;

@@ -120,17 +120,21 @@ namespace XmlReaderToDGV
         }
 
         /// <summary>
-        /// Returns false when the dialog is cancelled, in which case the operation is never run.
+        /// Returns false when the dialog is cancelled, in which case the operation is never run. The
+        /// dialog is disposed afterwards.
         /// </summary>
         bool FileIO(FileDialog FD, Operation IOOperation)
         {
-            FD.Filter = "Xml files (*.xml)|*.xml";
-            if (FD.ShowDialog() != DialogResult.OK)
-                return false;
-            else
+            using (FD)
             {
-                IOOperation(FD.FileName);
-                return true;
+                FD.Filter = "Xml files (*.xml)|*.xml";
+                if (FD.ShowDialog() != DialogResult.OK)
+                    return false;
+                else
+                {
+                    IOOperation(FD.FileName);
+                    return true;
+                }
             }
         }
 
@@ -140,10 +144,10 @@ namespace XmlReaderToDGV
             // copied to a local first.
             DataSet aDS = DS;
             DataGridView[] aDatas = Datas;
-            // The data set is emptied before the dialog opens, so cancelling the dialog still
-            // leaves every bound grid empty.
-            DS.Clear();
+            // The data set is emptied only once a file is chosen, so cancelling the dialog keeps
+            // the data.
             return FileIO(new OpenFileDialog(), delegate(string FileName) {
+                aDS.Clear();
                 // Under Mono, rows read while a grid offers its new row leave the last one shown as
                 // that placeholder, which OutputClass skips, so the new row is offered after reading.
                 foreach (DataGridView D in aDatas) D.AllowUserToAddRows = false;
