@@ -40,6 +40,22 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void PaintingDrawsAndShiftUpKeepsTheCameraOffItsTarget()
+        {
+            using (var form = new KeyedForm())
+            {
+                form.Render();
+                Assert.NotNull(form.Device.Streams[0]);
+                Matrix p = form.Device.Transform.Projection;
+                Assert.True((1 * p.M33 + p.M43) / 1 < (50 * p.M33 + p.M43) / 50);
+
+                form.Press(Keys.Shift | Keys.Up);
+                Matrix view = form.Device.Transform.View;
+                Assert.False(float.IsNaN(view.M11 + view.M22 + view.M33 + view.M43));
+            }
+        }
+
         class Close : System.Collections.Generic.IEqualityComparer<float>
         {
             public bool Equals(float a, float b) { return Math.Abs(a - b) < 1e-6; }

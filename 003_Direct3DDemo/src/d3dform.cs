@@ -92,7 +92,7 @@ namespace Direct3DDemo
 			//Матрица трансформации (сжатия и масштабирования 3D в 2D)
 			matProjection = Matrix.PerspectiveFovLH((float)Math.PI / 4.0f, //Угловой размер поля видимости
 				1.0f,		//соотношение сторон
-				0.0f,
+				0.1f,
 					//Ближнаяя и дальняяя плоскости отсечения (все что не попадает в этот диапазон не отображается)
 				100f);					
 
@@ -154,6 +154,8 @@ namespace Direct3DDemo
 			{
 				if (components != null) 
 					components.Dispose();
+				if (device != null)
+					device.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -187,7 +189,9 @@ namespace Direct3DDemo
 				switch (e.KeyCode){
 					case Keys.Up:
 						// Target and position move in opposite directions. Each press changes the
-						// gap between them by 1 along z, or by 0.5 along x for Left and Right.
+						// gap between them by 1 along z, or by 0.5 along x for Left and Right. Up
+						// stops while the gap along z is 1, before the camera reaches its target.
+						if (CameraTarget.Z-CameraPosition.Z<=1f) return;
 						CameraTarget-=new Vector3(0f,0f,0.5f);
 						CameraPosition+=new Vector3(0f,0f,0.5f);
 						break;
@@ -295,9 +299,8 @@ namespace Direct3DDemo
 
 		private void InitializeVertexBuffers(VertexBuffer vertexes)
 		{
-			// Discard tells the driver the old contents may be dropped. Every Lock needs a
-			// matching Unlock before the buffer is drawn.
-			CustomVertex.PositionNormalColored[] verts = (CustomVertex.PositionNormalColored[])vertexes.Lock(0, LockFlags.Discard | LockFlags.NoDirtyUpdate);
+			// Every Lock needs a matching Unlock before the buffer is drawn.
+			CustomVertex.PositionNormalColored[] verts = (CustomVertex.PositionNormalColored[])vertexes.Lock(0, LockFlags.NoDirtyUpdate);
 			verts[0].SetPosition(new Vector3(0f,0f,1f));
 			verts[1].SetPosition(new Vector3(0f,1f,1f));
 			verts[0].SetNormal(new Vector3(0f,0f,-1f));
@@ -355,16 +358,17 @@ namespace Direct3DDemo
 
 		private void CreateVertexBuffers()
 		{
-			// Each array is sized for one buffer, and the draw loops walk these arrays by their
-			// Length.
+			// The strip arrays are sized for one buffer of three vertices, one triangle; no fan is
+			// built, so the fan arrays are empty. The draw loops walk these arrays by their Length.
 			this.StripVertexes = new VertexBuffer[1];
-			this.FanVertexes = new VertexBuffer[1];
+			this.FanVertexes = new VertexBuffer[0];
 			this.StripVertexesCount = new int[1];
-			this.FanVertexesCount = new int[1];
-			for (int i=0;i<0;i++)
+			this.FanVertexesCount = new int[0];
+			for (int i=0;i<1;i++)
 			{
 				//Задаем строку V0 V1
-				StripVertexes[i] = new VertexBuffer(typeof(CustomVertex.PositionNormalColored), 2, device, Usage.WriteOnly, CustomVertex.PositionNormalColored.Format, Pool.Managed); // Создаем буфер
+				StripVertexes[i] = new VertexBuffer(typeof(CustomVertex.PositionNormalColored), 3, device, Usage.WriteOnly, CustomVertex.PositionNormalColored.Format, Pool.Managed); // Создаем буфер
+				StripVertexesCount[i] = 3;
 				StripVertexes[i].Created += new System.EventHandler(this.OnCreateVertexBuffer); // Назначаем метод обработки (только при создании/сбросе объекта)
 				this.OnCreateVertexBuffer( StripVertexes[i], null ); // Вызываем ручками один раз
 			}

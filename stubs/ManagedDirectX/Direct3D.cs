@@ -1,6 +1,7 @@
 // Stand-in for part of Managed DirectX (namespace Microsoft.DirectX.Direct3D), with only the members
 // that 003_Direct3DDemo uses. The device is a plain stand-in: it keeps what it is given (transforms,
-// lights, render states, streams) and draws nothing.
+// lights, render states, streams) and draws nothing; it refuses a draw with no vertex buffer bound or no
+// primitives.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -20,6 +21,10 @@ namespace Microsoft.DirectX.Direct3D
 	public enum Pool { Managed }
 	public enum PrimitiveType { TriangleStrip, TriangleFan }
 	[Flags] public enum VertexFormats { Position = 1, Normal = 2, Diffuse = 4 }
+
+	public class InvalidCallException : DirectXException
+	{
+	}
 
 	public class PresentParameters
 	{
@@ -69,7 +74,7 @@ namespace Microsoft.DirectX.Direct3D
 		}
 	}
 
-	public class Device
+	public class Device : IDisposable
 	{
 		public readonly Transforms Transform = new Transforms();
 		public readonly RenderStates RenderState = new RenderStates();
@@ -105,7 +110,17 @@ namespace Microsoft.DirectX.Direct3D
 			Streams[streamNumber] = streamData;
 		}
 
+		/// <summary>
+		/// Draws nothing, but refuses, as Direct3D does, a draw with no vertex buffer bound or with
+		/// fewer than one primitive.
+		/// </summary>
 		public void DrawPrimitives(PrimitiveType primitiveType, int startVertex, int primitiveCount)
+		{
+			if (!Streams.ContainsKey(0) || Streams[0] == null || primitiveCount < 1)
+				throw new InvalidCallException();
+		}
+
+		public void Dispose()
 		{
 		}
 	}
