@@ -72,5 +72,26 @@ namespace Tests
             Assert.Equal(0, u[7], 15);
             Assert.Equal(1 / (2e11 * 1e-4), u[6], 12);
         }
+
+        [Fact]
+        public void AUniformLoadBendsTheCantileverAsBeamTheorySays()
+        {
+            int passes;
+            double[] u = Calculate(Model.Cantilever("0; 0; 0", Model.Function(6, "1"), load: "5; 5; 6"), out passes);
+            Assert.Equal(1 / (8 * 2e11 * 1e-8), u[8], 12);
+            Assert.Equal(-1 / (6 * 2e11 * 1e-8), u[10], 12);
+        }
+
+        [Fact]
+        public void ANodeHeldAlongTheThirdAxisKeepsItsOtherEquilibrium()
+        {
+            int passes;
+            double[] u = Calculate(Model.Cantilever(null, tip: Model.Node(2, 1, 0, "0; 1; 0", false, "0; 0; 1")), out passes);
+            Assert.Equal(1 / (3 * 2e11 * 1e-8), u[7], 9);
+            Assert.Equal(0, u[8], 15);
+            u = Calculate(Model.Cantilever(null, tip: Model.Node(2, 1, 0, "0; 1; 0", false).Replace("<Огр_поворотов_1>0;0;0", "<Огр_поворотов_1>0;0;1")), out passes);
+            Assert.Equal(1 / (12 * 2e11 * 1e-8), u[7], 9);
+            Assert.Equal(0, u[11], 15);
+        }
     }
 }

@@ -44,6 +44,26 @@ namespace Tests
                 BoundTask.CalcBoundariesTaskCoefficientsFromCauchyTasks(new double[2, 2], new double[2, 2], new double[2], new[] { X[0], X[1] }));
         }
 
+        /// <summary>
+        /// y' = y + x, and y' = y for the basis problem.
+        /// </summary>
+        class SingleEquation : Nemerle.Builtins.Function<bool, int, int, int, double, double[], double[]>
+        {
+            public override double[] apply(bool basis, int p, int i, int s, double x, double[] y)
+            {
+                return new[] { basis ? y[0] : y[0] + x };
+            }
+        }
+
+        [Fact]
+        public void BoundTaskSolvesASingleEquation()
+        {
+            double[][,] X = BoundTask.PrepareCauchy(0, 1, 1, 65, new SingleEquation());
+            double[,] y = BoundTask.GetBoundTaskSolve(
+                BoundTask.CalcBoundariesTaskCoefficientsFromCauchyTasks(new double[,] { { 1 } }, new double[,] { { 0 } }, new double[] { 1 }, X), X);
+            Assert.Equal(2 * Math.E - 2, y[1, 64], 7);
+        }
+
         [Fact]
         public void GaussRefusesMoreRowsThanColumns()
         {

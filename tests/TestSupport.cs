@@ -133,13 +133,13 @@ namespace Tests
             return "<Functions><Номер>" + number + "</Номер><Функция>" + body + "</Функция><Мин_число_точек>1</Мин_число_точек></Functions>";
         }
 
-        public static string Cantilever(string tipForce, string rest = "", string stiffness = "1e-8", string tip = null)
+        public static string Cantilever(string tipForce, string rest = "", string stiffness = "1e-8", string tip = null, string load = "5; 5; 5")
         {
             return "<BarsXmlData>" + Node(1, 0, 0, "0;0;0", true) + (tip ?? Node(2, 1, 0, tipForce, false)) + Node(3, 0, 1, "0;0;0", false)
                 + Bar(1, 1, 2, 3)
                 + "<Areas><Номер>1</Номер><Iy>4</Iy><Iz>4</Iz><Yp>5</Yp><Ym>5</Ym><Zp>5</Zp><Zm>5</Zm><A>3</A></Areas>"
                 + "<Materials><Номер>1</Номер><E>1</E><aT>5</aT><G>2</G></Materials>"
-                + "<PG><Силы_qx_qy_qz>5; 5; 5</Силы_qx_qy_qz><Моменты_mx_my_mz>5; 5; 5</Моменты_mx_my_mz><T0>5</T0><Номер>1</Номер><Ty>5</Ty><Tz>5</Tz></PG>"
+                + "<PG><Силы_qx_qy_qz>" + load + "</Силы_qx_qy_qz><Моменты_mx_my_mz>5; 5; 5</Моменты_mx_my_mz><T0>5</T0><Номер>1</Номер><Ty>5</Ty><Tz>5</Tz></PG>"
                 + Function(1, "2e11") + Function(2, "8e10") + Function(3, "1e-4") + Function(4, stiffness) + Function(5, "0") + rest
                 + "</BarsXmlData>";
         }

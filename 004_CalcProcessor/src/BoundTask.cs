@@ -61,11 +61,10 @@ namespace CalcProcessor
 
             for(int i = 0; i < n + 1; i++)
             {
-                // This writes column 0 of the first three problems only, so n must be at least 2.
-                // The arrays start zeroed, so these writes change nothing.
-                a[0][i, 0] = 0;
-                a[1][i, 0] = 0;
-                a[2][i, 0] = 0;
+                // This writes column 0 of every problem. The arrays start zeroed, so these writes
+                // change nothing.
+                for(int j = 0; j < n + 1; j++)
+                    a[j][i, 0] = 0;
             }
 
             for(int i = 1; i < n + 1; i++)

@@ -192,11 +192,11 @@ namespace CalcProcessor
                         {
                             var n = neW.R[i][j, k];
                             var o = old.R[i][j, k];
-                            // Relative change is used only when the old value is above 1e-9; for
-                            // near-zero or negative old values the absolute difference is taken
+                            // Relative change is used only when the old value's magnitude is above
+                            // 1e-9; for near-zero old values the absolute difference is taken
                             // instead. For example, o = 2, n = 2.002 gives 1e-3, while o = 0, n =
                             // 0.002 gives 2e-3.
-                            var tmp = o <= (1E-9) ? System.Math.Abs(n - o) : System.Math.Abs((n - o) / o);
+                            var tmp = System.Math.Abs(o) <= (1E-9) ? System.Math.Abs(n - o) : System.Math.Abs((n - o) / o);
                             max = (tmp <= max ? max : tmp);
                         }
                     }
@@ -464,10 +464,12 @@ namespace CalcProcessor
                 {
                     var uu = (cu1 ? node.KCU1 : node.KCU2);
 
-                    // A helper vector is made by lowering the third component by half the norm.
-                    // This is meant to be non-parallel to uu, so that u0 and u1 together with uu
-                    // span the space.
+                    // A helper vector is made by lowering the third component by half the norm, or
+                    // the first one when uu lies along the third axis, so that it is not parallel to
+                    // uu and u0 and u1 together with uu span the space.
                     BarsCalculator.VinVector temp = new BarsCalculator.VinVector(uu[0], uu[1], uu[2] - uu.norm() / 2);
+                    if (!IsNotNull(uu[temp]))
+                        temp = new BarsCalculator.VinVector(uu[0] - uu.norm() / 2, uu[1], uu[2]);
                     var u0 = uu[temp];
                     var u1 = uu[u0];
                     for (int j = 0; j < L * 6 + 1; j++)
@@ -523,6 +525,8 @@ namespace CalcProcessor
                     var uu = (cr1 ? node.KCR1 : node.KCR2);
 
                     var temp = new BarsCalculator.VinVector(uu[0], uu[1], uu[2] - uu.norm() / 2);
+                    if (!IsNotNull(uu[temp]))
+                        temp = new BarsCalculator.VinVector(uu[0] - uu.norm() / 2, uu[1], uu[2]);
                     var u3 = uu[temp];
                     var u4 = uu[u3];
                     for (int j = 0; j < L * 6 + 1; j++)
@@ -1009,7 +1013,7 @@ namespace CalcProcessor
                             {
                                 // Subtracting Q leaves only the homogeneous response to the unit
                                 // displacement.
-                                Kt[j, i - 1] = (-1) * TempKt[j] - Q[BarNumber][j];
+                                Kt[j, i - 1] = (-1) * (TempKt[j] - Q[BarNumber][j]);
                             }
                         }
                         else
