@@ -338,6 +338,9 @@ static internal class Program
             Console.WriteLine("FAILED determinant " + Convert.ToString(det) + " == " + Convert.ToString(z1 * sigma) +
             " == " + Convert.ToString(z2) + " == " + Convert.ToString(z3) + " == " + Convert.ToString(z4)+" / tol: " + Convert.ToString(Math.Abs((det - z4) * KK)));
             printMatrix(A1, MGauss.CreateIndexArray(A1.GetLength(0)));
+            // The swap made for z4 is undone, so the triangular matrix prints in its own row order.
+            IND[j] = IND[i];
+            IND[i] = ind_temp;
             printMatrix(UA, IND);
         }
     }
