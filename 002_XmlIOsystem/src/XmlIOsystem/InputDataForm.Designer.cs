@@ -39,7 +39,7 @@ namespace XmlIOsystem
         private void InitializeComponent()
         {
             this.MainMenu = new System.Windows.Forms.MenuStrip();
-            this.стержниToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.файлToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.сохранитьToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.загрузитьToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.выходToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -53,9 +53,9 @@ namespace XmlIOsystem
             this.MaterialsPage = new System.Windows.Forms.TabPage();
             this.MaterialsDGV = new System.Windows.Forms.DataGridView();
             this.PGPage = new System.Windows.Forms.TabPage();
-            this.PGDVG = new System.Windows.Forms.DataGridView();
+            this.PGDGV = new System.Windows.Forms.DataGridView();
             this.FuncPage = new System.Windows.Forms.TabPage();
-            this.FuncDVG = new System.Windows.Forms.DataGridView();
+            this.FuncDGV = new System.Windows.Forms.DataGridView();
             this.рассчитатьToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.MainMenu.SuspendLayout();
             this.EditTabs.SuspendLayout();
@@ -68,15 +68,15 @@ namespace XmlIOsystem
             this.MaterialsPage.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.MaterialsDGV)).BeginInit();
             this.PGPage.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.PGDVG)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.PGDGV)).BeginInit();
             this.FuncPage.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.FuncDVG)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.FuncDGV)).BeginInit();
             this.SuspendLayout();
             // 
             // MainMenu
             // 
             this.MainMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.стержниToolStripMenuItem,
+            this.файлToolStripMenuItem,
             this.рассчитатьToolStripMenuItem});
             this.MainMenu.Location = new System.Drawing.Point(0, 0);
             this.MainMenu.Name = "MainMenu";
@@ -84,15 +84,15 @@ namespace XmlIOsystem
             this.MainMenu.TabIndex = 0;
             this.MainMenu.Text = "menuStrip1";
             // 
-            // стержниToolStripMenuItem
+            // файлToolStripMenuItem
             // 
-            this.стержниToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.файлToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.сохранитьToolStripMenuItem,
             this.загрузитьToolStripMenuItem,
             this.выходToolStripMenuItem});
-            this.стержниToolStripMenuItem.Name = "стержниToolStripMenuItem";
-            this.стержниToolStripMenuItem.Size = new System.Drawing.Size(45, 20);
-            this.стержниToolStripMenuItem.Text = "Файл";
+            this.файлToolStripMenuItem.Name = "файлToolStripMenuItem";
+            this.файлToolStripMenuItem.Size = new System.Drawing.Size(45, 20);
+            this.файлToolStripMenuItem.Text = "Файл";
             // 
             // сохранитьToolStripMenuItem
             // 
@@ -208,7 +208,7 @@ namespace XmlIOsystem
             // 
             // PGPage
             // 
-            this.PGPage.Controls.Add(this.PGDVG);
+            this.PGPage.Controls.Add(this.PGDGV);
             this.PGPage.Location = new System.Drawing.Point(4, 22);
             this.PGPage.Name = "PGPage";
             this.PGPage.Padding = new System.Windows.Forms.Padding(3);
@@ -217,17 +217,17 @@ namespace XmlIOsystem
             this.PGPage.Text = "Нагрузки по длинне стержня";
             this.PGPage.UseVisualStyleBackColor = true;
             // 
-            // PGDVG
+            // PGDGV
             // 
-            this.PGDVG.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            this.PGDVG.Location = new System.Drawing.Point(0, 0);
-            this.PGDVG.Name = "PGDVG";
-            this.PGDVG.Size = new System.Drawing.Size(1094, 649);
-            this.PGDVG.TabIndex = 0;
+            this.PGDGV.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            this.PGDGV.Location = new System.Drawing.Point(0, 0);
+            this.PGDGV.Name = "PGDGV";
+            this.PGDGV.Size = new System.Drawing.Size(1094, 649);
+            this.PGDGV.TabIndex = 0;
             // 
             // FuncPage
             // 
-            this.FuncPage.Controls.Add(this.FuncDVG);
+            this.FuncPage.Controls.Add(this.FuncDGV);
             this.FuncPage.Location = new System.Drawing.Point(4, 22);
             this.FuncPage.Name = "FuncPage";
             this.FuncPage.Padding = new System.Windows.Forms.Padding(3);
@@ -236,13 +236,13 @@ namespace XmlIOsystem
             this.FuncPage.Text = "Функции";
             this.FuncPage.UseVisualStyleBackColor = true;
             // 
-            // FuncDVG
+            // FuncDGV
             // 
-            this.FuncDVG.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            this.FuncDVG.Location = new System.Drawing.Point(0, 0);
-            this.FuncDVG.Name = "FuncDVG";
-            this.FuncDVG.Size = new System.Drawing.Size(1094, 649);
-            this.FuncDVG.TabIndex = 0;
+            this.FuncDGV.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            this.FuncDGV.Location = new System.Drawing.Point(0, 0);
+            this.FuncDGV.Name = "FuncDGV";
+            this.FuncDGV.Size = new System.Drawing.Size(1094, 649);
+            this.FuncDGV.TabIndex = 0;
             // 
             // рассчитатьToolStripMenuItem
             // 
@@ -275,9 +275,9 @@ namespace XmlIOsystem
             this.MaterialsPage.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.MaterialsDGV)).EndInit();
             this.PGPage.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize)(this.PGDVG)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.PGDGV)).EndInit();
             this.FuncPage.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize)(this.FuncDVG)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.FuncDGV)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
 
@@ -292,7 +292,7 @@ namespace XmlIOsystem
         // <summary>
         // Меню "Файл"
         // </summary>
-        private System.Windows.Forms.ToolStripMenuItem стержниToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem файлToolStripMenuItem;
         // <summary>
         // Вкладки для ввода данных
         // </summary>
@@ -352,11 +352,11 @@ namespace XmlIOsystem
         // <summary>
         // Data grid view, содержащий информацию о нагрузках по длине стержня
         // </summary>
-        public System.Windows.Forms.DataGridView PGDVG;
+        public System.Windows.Forms.DataGridView PGDGV;
         // <summary>
         // Data grid view, содержащий информацию о функциях
         // </summary>
-        public System.Windows.Forms.DataGridView FuncDVG;
+        public System.Windows.Forms.DataGridView FuncDGV;
         // <summary>
         // Меню, с помощью которого все данные передаются в модуль расчетов
         // </summary>

@@ -40,7 +40,7 @@ namespace XmlIOsystem
 
             // Constructing objects manging the data.
             XmlData = new DataForXmlReader("BarsXmlData.xsd",
-                new DataGridView[] { NodesDGV, BarsDGV, AreasDGV, MaterialsDGV, PGDVG, FuncDVG },
+                new DataGridView[] { NodesDGV, BarsDGV, AreasDGV, MaterialsDGV, PGDGV, FuncDGV },
                 new string[] { "Nodes", "Bars", "Areas", "Materials", "PG", "Functions" },
                 new int[][] { new int[] { 0, 2, 1, 3, 6, 7, 4, 5, 8, 9, 10, 11}, 
                               new int[] { 1, 2, 0, 3, 5, 4, 6 } , 
@@ -128,7 +128,7 @@ namespace XmlIOsystem
 
             try
             {
-                SendedData.SetDictionaries(this, NodesDGV, BarsDGV, AreasDGV, MaterialsDGV, PGDVG);
+                SendedData.SetDictionaries(this, NodesDGV, BarsDGV, AreasDGV, MaterialsDGV, PGDGV);
                 CalcProcessor.Calc(SendedData);
             }
             catch(FormatException)
@@ -172,7 +172,7 @@ namespace XmlIOsystem
                 string Delegate = DGV.Rows[i].Cells[1].Value.ToString();
                 string MinCountOfPoint = DGV.Rows[i].Cells[2].Value.ToString();
 
-                string Tmp = (string)ArrayDelegateFieldCode.Clone();
+                string Tmp = ArrayDelegateFieldCode;
                 Tmp = Tmp.Replace("%delegate%", Delegate);
                 Tmp = Tmp.Replace("%number%", Number);
                 Tmp = Tmp.Replace("%MinCountOfPoint%", MinCountOfPoint);
@@ -234,9 +234,8 @@ namespace XmlIOsystem
         {
             try
             {
-                string CodeToCompile = Value.ToString();
                 string ArrayDelegateCode = File.ReadAllText("_ArrayDelegate_notCompile.cs");
-                 CodeToCompile = File.ReadAllText("_ArrayDelegate_ListAdd_NotCompile.cs");
+                string CodeToCompile = File.ReadAllText("_ArrayDelegate_ListAdd_NotCompile.cs");
                  CodeToCompile = CodeToCompile.Replace("%delegate%", Value.ToString());
                  CodeToCompile = CodeToCompile.Replace("%number%", 1.ToString());
                  CodeToCompile = CodeToCompile.Replace("%MinCountOfPoint%", 1.ToString());

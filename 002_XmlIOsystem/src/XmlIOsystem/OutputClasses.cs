@@ -164,7 +164,7 @@ namespace XmlIOsystem
 		{
 			// A null container is how a failed compile is reported here, and it is turned into
 			// FormatException.
-			DelegateContainer DC = IDF.CompileAndGetDelegateContainer(IDF.FuncDVG);
+			DelegateContainer DC = IDF.CompileAndGetDelegateContainer(IDF.FuncDGV);
 			if (DC != null)
 				FuncsList = DC.GetFunctions();
 			else

@@ -39,12 +39,12 @@ namespace XmlReaderToDGV
         /// </summary>
         void OnDefaultValuesNeeded(object o, DataGridViewRowEventArgs e)
         {
-            int DefaultValuesNeeded = e.Row.Cells.Count;
-            for (int Cells_Index = 0; Cells_Index < DefaultValuesNeeded; Cells_Index++)
+            int CellsCount = e.Row.Cells.Count;
+            for (int Cells_Index = 0; Cells_Index < CellsCount; Cells_Index++)
             {
-                string tmpValue = e.Row.Cells[Cells_Index].ValueType.Name;
+                string TypeName = e.Row.Cells[Cells_Index].ValueType.Name;
 
-                switch (tmpValue)
+                switch (TypeName)
                 {
                     case "Double":
                         e.Row.Cells[Cells_Index].Value = 0.0;
@@ -81,7 +81,7 @@ namespace XmlReaderToDGV
             if (aDatas.Length != aTables.Length || aDatas.Length != aOrder.Length)
                 throw new ArgumentException("aDatas.Length != aTables.Length");
             
-            _XmlSchema = (string)aXmlSchema.Clone();
+            _XmlSchema = aXmlSchema;
             _Datas = (DataGridView[])aDatas.Clone();
             _Tables = (string[])aTables.Clone();
             _Order = (int[][])aOrder.Clone();
