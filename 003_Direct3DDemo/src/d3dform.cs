@@ -20,7 +20,7 @@ namespace Direct3DDemo
 		private Device device = null;
 		private System.ComponentModel.IContainer components = null;
 		private Microsoft.DirectX.Vector3 RotationAxis				 =	new Vector3(1.0f, 0.0f, 0.0f);
-		private float AspectRatio                            = 1.0f;
+		private float CameraDistance                         = 1.0f;
 		private Vector3 CameraPosition = new Vector3(0.0f, 0.0f, 0.0f);
 		private Vector3 CameraTarget = new Vector3(0.0f, 0.0f, 1.0f);
 		private Vector3 UpAxis = new Vector3(0.0f, 1.0f, 0.0f);
@@ -212,34 +212,34 @@ namespace Direct3DDemo
 				}
 				// This is the Euclidean distance between target and camera. For example, position
 				// (0,0,0) and target (0,0,1) give 1.
-				AspectRatio = (float)Math.Pow(Math.Pow(CameraTarget.X-CameraPosition.X, 2) + Math.Pow(CameraTarget.Y-CameraPosition.Y, 2) + Math.Pow(CameraTarget.Z-CameraPosition.Z, 2), 1/2f);
+				CameraDistance = (float)Math.Pow(Math.Pow(CameraTarget.X-CameraPosition.X, 2) + Math.Pow(CameraTarget.Y-CameraPosition.Y, 2) + Math.Pow(CameraTarget.Z-CameraPosition.Z, 2), 1/2f);
 			}
 			else
 			{
 				switch (e.KeyCode)
 				{
 					case Keys.Up:
-						Matrix tempRYminus = new Matrix();
+						Matrix tempRX = new Matrix();
 						// 0.17453294 radians is 10 degrees.
-						tempRYminus.RotateX(0.17453294f); //Ненавижу градусы
+						tempRX.RotateX(0.17453294f); //Ненавижу градусы
 						// Each press is composed onto the accumulated WorldRotation, so rotations
 						// add up rather than replace each other.
-						WorldRotation.Multiply(tempRYminus);
-						break;
-					case Keys.Down:
-						Matrix tempRY = new Matrix();
-						tempRY.RotateX(-0.17453294f);
-						WorldRotation.Multiply(tempRY);
-						break;
-					case Keys.Left:
-						Matrix tempRX = new Matrix();
-						tempRX.RotateY(0.17453294f);
 						WorldRotation.Multiply(tempRX);
 						break;
-					case Keys.Right:
+					case Keys.Down:
 						Matrix tempRXminus = new Matrix();
-						tempRXminus.RotateY(-0.17453294f);
+						tempRXminus.RotateX(-0.17453294f);
 						WorldRotation.Multiply(tempRXminus);
+						break;
+					case Keys.Left:
+						Matrix tempRY = new Matrix();
+						tempRY.RotateY(0.17453294f);
+						WorldRotation.Multiply(tempRY);
+						break;
+					case Keys.Right:
+						Matrix tempRYminus = new Matrix();
+						tempRYminus.RotateY(-0.17453294f);
+						WorldRotation.Multiply(tempRYminus);
 						break;
 					default:
 						return;
