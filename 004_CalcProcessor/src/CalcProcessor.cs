@@ -9,7 +9,7 @@ namespace CalcProcessor
     {
         private const int EquationsNumber = 12;
         private const int StepCount = 128;
-        private const int StepCount2 = 100;
+        private const int CheckStepCount = 100;
 
         private static int Iteration;
 
@@ -107,7 +107,7 @@ namespace CalcProcessor
             Iteration = 0;
 
             // The converged solution is discarded, and an empty structure is returned.
-            var result = CalcSDC(new internalData.inSDC(Data, true));
+            CalcSDC(new internalData.inSDC(Data, true));
 
             return new OutputData.ConstructionSDC();
         }
@@ -134,13 +134,13 @@ namespace CalcProcessor
                 L = result.inNodes.Length;
                 // The system is augmented: one column beyond the 6L unknowns holds the right-hand
                 // side for the solver.
-                Kb = new double[(L) * 6, (L) * 6 + 1];
+                Kb = new double[L * 6, L * 6 + 1];
 
                 int barsCount = result.inBars.Length;
 
-                for (int i = 0; i < (L) * 6; i++)
+                for (int i = 0; i < L * 6; i++)
                 {
-                    for (int j = 0; j <= (L) * 6; j++)
+                    for (int j = 0; j <= L * 6; j++)
                     {
                         Kb[i, j] = 0;
                     }
@@ -155,12 +155,9 @@ namespace CalcProcessor
                     SetLocalConstrainsAndForces(i);
                 }
 
-                var KB = Kb;
-                var KB2 = KB;
-                printMatrix(KB2, "result\\kb_" + Convert.ToString(Iteration) + "." + "txt");
-                var ks = MGauss.Gauss(KB2);
-                var KS = ks;
-                printArray(KS, "result\\ks_" + Convert.ToString(Iteration) + "." + "txt");
+                printMatrix(Kb, "result\\kb_" + Convert.ToString(Iteration) + ".txt");
+                var ks = MGauss.Gauss(Kb);
+                printArray(ks, "result\\ks_" + Convert.ToString(Iteration) + ".txt");
 
                 // The solution is split into six values per node, in the order of node serial
                 // numbers.
@@ -179,24 +176,22 @@ namespace CalcProcessor
 
                 Iteration++;
 
-                var old = initial;
-                var neW = result;
                 double max = 0;
-                for (int i = 0; i < old.R.Length; i++)
+                for (int i = 0; i < initial.R.Length; i++)
                 {
                     // Row 0 of each R matrix holds the coordinate along the bar, so the comparison
                     // starts at row 1 and covers only the solved variables.
-                    for (int j = 1; j < old.R[i].GetLength(0); j++)
+                    for (int j = 1; j < initial.R[i].GetLength(0); j++)
                     {
-                        for (int k = 0; k < old.R[i].GetLength(1); k++)
+                        for (int k = 0; k < initial.R[i].GetLength(1); k++)
                         {
-                            var n = neW.R[i][j, k];
-                            var o = old.R[i][j, k];
+                            var n = result.R[i][j, k];
+                            var o = initial.R[i][j, k];
                             // Relative change is used only when the old value's magnitude is above
                             // 1e-9; for near-zero old values the absolute difference is taken
                             // instead. For example, o = 2, n = 2.002 gives 1e-3, while o = 0, n =
                             // 0.002 gives 2e-3.
-                            var tmp = System.Math.Abs(o) <= (1E-9) ? System.Math.Abs(n - o) : System.Math.Abs((n - o) / o);
+                            var tmp = System.Math.Abs(o) <= 1E-9 ? System.Math.Abs(n - o) : System.Math.Abs((n - o) / o);
                             max = (tmp <= max ? max : tmp);
                         }
                     }
@@ -204,7 +199,7 @@ namespace CalcProcessor
 
                 var AcceptanceCriteria = max;
                 double[] args = { AcceptanceCriteria };
-                printArray(args, "result\\d_" + Convert.ToString(Iteration) + "." + "txt");
+                printArray(args, "result\\d_" + Convert.ToString(Iteration) + ".txt");
 
                 // The loop stops either on convergence or after the iteration that leaves
                 // Iteration at 12, so at most twelve passes run even if the change never falls
@@ -246,19 +241,18 @@ namespace CalcProcessor
             // CalcI is scaled from the 128-step grid of R to a 100-step grid. For example, CalcI =
             // 50 gives 50 * 128 / 100 = 64 after integer truncation. The window is then clamped to
             // four columns each side within R.
-            int index = (int)(CalcI * StepCount / StepCount2);
+            int index = CalcI * StepCount / CheckStepCount;
             int bottomIndex = ((index - 4) <= 0 ? 0 : index - 4);
             // The column count comes from the previous solution for this bar, so initial.R must
             // already be filled for every bar before any right-hand side is evaluated.
             int counti = initial.R[CurrentBar.SerialNumber].GetLength(1);
             int topIndex = ((index + 4) >= counti ? counti - 1 : index + 4);
 
-            var lx = t;
-            var sx = Interpolation.GetInterpolation(lx, 1, initial.R[CurrentBar.SerialNumber], bottomIndex, topIndex);
+            var sx = Interpolation.GetInterpolation(t, 1, initial.R[CurrentBar.SerialNumber], bottomIndex, topIndex);
             // Rows 1, 11 and 12 of R are read as sx, sy and sz. Because row 0 is the coordinate,
             // these are state variables 0, 10 and 11.
-            var sy = Interpolation.GetInterpolation(lx, 11, initial.R[CurrentBar.SerialNumber], bottomIndex, topIndex);
-            var sz = Interpolation.GetInterpolation(lx, EquationsNumber, initial.R[CurrentBar.SerialNumber], bottomIndex, topIndex);
+            var sy = Interpolation.GetInterpolation(t, 11, initial.R[CurrentBar.SerialNumber], bottomIndex, topIndex);
+            var sz = Interpolation.GetInterpolation(t, EquationsNumber, initial.R[CurrentBar.SerialNumber], bottomIndex, topIndex);
 
             var sy2 = sy * sy;
             var sz2 = sz * sz;
@@ -334,10 +328,9 @@ namespace CalcProcessor
             int counti = initial.R[CurrentBar.SerialNumber].GetLength(1);
             int topIndex = ((CalcI + 4) >= counti ? counti - 1 : CalcI + 4);
 
-            var lx = t;
-            var sx = Interpolation.GetInterpolation(lx, 1, initial.R[CurrentBar.SerialNumber], bottomIndex, topIndex);
-            var sy = Interpolation.GetInterpolation(lx, 11, initial.R[CurrentBar.SerialNumber], bottomIndex, topIndex);
-            var sz = Interpolation.GetInterpolation(lx, EquationsNumber, initial.R[CurrentBar.SerialNumber], bottomIndex, topIndex);
+            var sx = Interpolation.GetInterpolation(t, 1, initial.R[CurrentBar.SerialNumber], bottomIndex, topIndex);
+            var sy = Interpolation.GetInterpolation(t, 11, initial.R[CurrentBar.SerialNumber], bottomIndex, topIndex);
+            var sz = Interpolation.GetInterpolation(t, EquationsNumber, initial.R[CurrentBar.SerialNumber], bottomIndex, topIndex);
 
             var sy2 = sy * sy;
             var sz2 = sz * sz;
@@ -450,14 +443,14 @@ namespace CalcProcessor
                     var u1 = node.KCU1[node.KCU2];
                     for (int j = 0; j < L * 6 + 1; j++)
                     {
-                        var uu = new BarsCalculator.VinVector(Kb[i * 6 + 0, j + 0], Kb[i * 6 + 0 + 1, j + 0], Kb[i * 6 + 0 + 2, j + 0]);
-                        Kb[i * 6 + 0 + 0, j + 0] = u1 * uu;
+                        var uu = new BarsCalculator.VinVector(Kb[i * 6 + 0, j], Kb[i * 6 + 1, j], Kb[i * 6 + 2, j]);
+                        Kb[i * 6 + 0, j] = u1 * uu;
                     }
                     KbToNull(i, 1, 2);
                     for (int j = 0; j < 3; j++)
                     {
-                        Kb[i * 6 + 0 + 1, i * 6 + 0 + j] = node.KCU1[j];
-                        Kb[i * 6 + 0 + 2, i * 6 + 0 + j] = node.KCU2[j];
+                        Kb[i * 6 + 1, i * 6 + j] = node.KCU1[j];
+                        Kb[i * 6 + 2, i * 6 + j] = node.KCU2[j];
                     }
                 }
                 else if (!cu1 && cu2 || cu1 && !cu2)
@@ -474,19 +467,19 @@ namespace CalcProcessor
                     var u1 = uu[u0];
                     for (int j = 0; j < L * 6 + 1; j++)
                     {
-                        var uuu = new BarsCalculator.VinVector(Kb[i * 6 + 0, j + 0], Kb[i * 6 + 0 + 1, j + 0], Kb[i * 6 + 0 + 2, j + 0]);
+                        var uuu = new BarsCalculator.VinVector(Kb[i * 6 + 0, j], Kb[i * 6 + 1, j], Kb[i * 6 + 2, j]);
                         // Rows 0 and 1 keep equilibrium projected onto the two free directions.
                         // This must happen before row 2 is cleared, because each projection reads
                         // all three original rows.
-                        Kb[i * 6 + 0 + 0, j] = u0 * uuu;
-                        Kb[i * 6 + 0 + 1, j] = u1 * uuu;
+                        Kb[i * 6 + 0, j] = u0 * uuu;
+                        Kb[i * 6 + 1, j] = u1 * uuu;
                     }
                     // Row 2 is replaced by the constraint condition uu·u = 0 in the loop that
                     // follows.
                     KbToNull(i, 2, 1);
                     for (int j = 0; j < 3; j++)
                     {
-                        Kb[i * 6 + 0 + 2, i * 6 + 0 + j] = uu[j];
+                        Kb[i * 6 + 2, i * 6 + j] = uu[j];
                     }
                 }
             }
@@ -510,8 +503,8 @@ namespace CalcProcessor
                     var u1 = node.KCR1[node.KCR2];
                     for (int j = 0; j < L * 6 + 1; j++)
                     {
-                        var uu = new BarsCalculator.VinVector(Kb[i * 6 + 3, j + 0], Kb[i * 6 + 4, j + 0], Kb[i * 6 + 5, j + 0]);
-                        Kb[i * 6 + 3 + 0, j + 0] = u1 * uu;
+                        var uu = new BarsCalculator.VinVector(Kb[i * 6 + 3, j], Kb[i * 6 + 4, j], Kb[i * 6 + 5, j]);
+                        Kb[i * 6 + 3, j] = u1 * uu;
                     }
                     KbToNull(i, 4, 2);
                     for (int j = 0; j < 3; j++)
@@ -531,9 +524,9 @@ namespace CalcProcessor
                     var u4 = uu[u3];
                     for (int j = 0; j < L * 6 + 1; j++)
                     {
-                        var uuu = new BarsCalculator.VinVector(Kb[i * 6 + 3, j + 0], Kb[i * 6 + 4, j + 0], Kb[i * 6 + 5, j + 0]);
-                        Kb[i * 6 + 3 + 0, j] = u3 * uuu;
-                        Kb[i * 6 + 3 + 1, j] = u4 * uuu;
+                        var uuu = new BarsCalculator.VinVector(Kb[i * 6 + 3, j], Kb[i * 6 + 4, j], Kb[i * 6 + 5, j]);
+                        Kb[i * 6 + 3, j] = u3 * uuu;
+                        Kb[i * 6 + 4, j] = u4 * uuu;
                     }
 
                     KbToNull(i, 5, 1);
@@ -547,9 +540,9 @@ namespace CalcProcessor
 
         private static bool IsNotNull(BarsCalculator.VinVector V)
         {
-            if (System.Math.Abs(V[0]) < (1E-15) &&
-                System.Math.Abs(V[1]) < (1E-15) &&
-                System.Math.Abs(V[2]) < (1E-15))
+            if (System.Math.Abs(V[0]) < 1E-15 &&
+                System.Math.Abs(V[1]) < 1E-15 &&
+                System.Math.Abs(V[2]) < 1E-15)
                 return false;
             else
                 return true;
@@ -635,7 +628,7 @@ namespace CalcProcessor
             double x11 = 0;
             double x12 = currentBar.L;
             const int n = EquationsNumber;
-            const int pointsCount = StepCount2 + 1;
+            const int pointsCount = CheckStepCount + 1;
 
             // A second integration on 101 points is used only to compare against the 129-point
             // solution in the printed file. It does not feed back into result.
@@ -663,9 +656,9 @@ namespace CalcProcessor
                     {
                         // Maps a column of the 129-point grid to a column of the 101-point grid,
                         // then clamps a window of two columns each side for interpolation.
-                        var Zk = (int)(k * StepCount2 / StepCount);
-                        var gf = (int)(Zk - 2 < 0 ? 0 : Zk - 2);
-                        var hf = (int)(Zk + 2 >= R.GetLength(1) ? R.GetLength(1) - 1 : Zk + 2);
+                        var Zk = k * CheckStepCount / StepCount;
+                        var gf = Zk - 2 < 0 ? 0 : Zk - 2;
+                        var hf = Zk + 2 >= R.GetLength(1) ? R.GetLength(1) - 1 : Zk + 2;
                         var inter = Interpolation.GetInterpolation(printRX[1, k], i, R, gf, hf);
 
                         // Rows from L upward hold the difference between the two discretisations
@@ -675,7 +668,7 @@ namespace CalcProcessor
                 }
             }
 
-            printMatrixF(printRX, "result\\R(" + Convert.ToString(SerialBarNumber) + ")_" + Convert.ToString(Iteration) + "." + "txt", 25, "e15");
+            printMatrixF(printRX, "result\\R(" + Convert.ToString(SerialBarNumber) + ")_" + Convert.ToString(Iteration) + ".txt", 25, "e15");
         }
 
         public class internalData
@@ -690,12 +683,12 @@ namespace CalcProcessor
                 // numbers, and those numbers become block positions in Kb.
                 foreach (var curNode in inputData.NodeList)
                     Nodes = Nodes.Add(curNode.Key, new Node(curNode.Key, -1, curNode.Value.X, curNode.Value.Y, curNode.Value.Z,
-                        (BarsCalculator.VinVector)curNode.Value.Force,
-                        (BarsCalculator.VinVector)curNode.Value.Moment,
-                        (BarsCalculator.VinVector)curNode.Value.KinematicConstrainsF1,
-                        (BarsCalculator.VinVector)curNode.Value.KinematicConstrainsF2,
-                        (BarsCalculator.VinVector)curNode.Value.KinematicConstrainsM1,
-                        (BarsCalculator.VinVector)curNode.Value.KinematicConstrainsM2,
+                        curNode.Value.Force,
+                        curNode.Value.Moment,
+                        curNode.Value.KinematicConstrainsF1,
+                        curNode.Value.KinematicConstrainsF2,
+                        curNode.Value.KinematicConstrainsM1,
+                        curNode.Value.KinematicConstrainsM2,
                         curNode.Value.blockTransitions, curNode.Value.blockRotate));
                 foreach (var curBar in inputData.BarList)
                 {
@@ -720,25 +713,25 @@ namespace CalcProcessor
                     }
                     Bars = Bars.Add(curBar.Key, new Bar(
                         curBar.Key, barCount,
-                        inputData.FuncsList[inputData.CrossAreaList[(int)CrossAreaNumberBar].A].Proc,
-                        inputData.FuncsList[inputData.CrossAreaList[(int)CrossAreaNumberBar].Iz].Proc,
-                        inputData.FuncsList[inputData.CrossAreaList[(int)CrossAreaNumberBar].Iy].Proc,
-                        inputData.FuncsList[inputData.CrossAreaList[(int)CrossAreaNumberBar].Zp].Proc,
-                        inputData.FuncsList[inputData.CrossAreaList[(int)CrossAreaNumberBar].Zm].Proc,
-                        inputData.FuncsList[inputData.CrossAreaList[(int)CrossAreaNumberBar].Yp].Proc,
-                        inputData.FuncsList[inputData.CrossAreaList[(int)CrossAreaNumberBar].Ym].Proc,
-                        inputData.FuncsList[inputData.MaterialList[(int)materialNumberBar].E].Proc,
-                        inputData.FuncsList[inputData.MaterialList[(int)materialNumberBar].G].Proc,
-                        inputData.FuncsList[inputData.MaterialList[(int)materialNumberBar].aT].Proc,
-                        inputData.FuncsList[inputData.LoadList[(int)LoadNumberBar].LoadF[0]].Proc,
-                        inputData.FuncsList[inputData.LoadList[(int)LoadNumberBar].LoadF[1]].Proc,
-                        inputData.FuncsList[inputData.LoadList[(int)LoadNumberBar].LoadF[2]].Proc,
-                        inputData.FuncsList[inputData.LoadList[(int)LoadNumberBar].LoadM[0]].Proc,
-                        inputData.FuncsList[inputData.LoadList[(int)LoadNumberBar].LoadM[1]].Proc,
-                        inputData.FuncsList[inputData.LoadList[(int)LoadNumberBar].LoadM[2]].Proc,
-                        inputData.FuncsList[inputData.LoadList[(int)LoadNumberBar].T0].Proc,
-                        inputData.FuncsList[inputData.LoadList[(int)LoadNumberBar].Tz].Proc,
-                        inputData.FuncsList[inputData.LoadList[(int)LoadNumberBar].Ty].Proc,
+                        inputData.FuncsList[inputData.CrossAreaList[CrossAreaNumberBar].A].Proc,
+                        inputData.FuncsList[inputData.CrossAreaList[CrossAreaNumberBar].Iz].Proc,
+                        inputData.FuncsList[inputData.CrossAreaList[CrossAreaNumberBar].Iy].Proc,
+                        inputData.FuncsList[inputData.CrossAreaList[CrossAreaNumberBar].Zp].Proc,
+                        inputData.FuncsList[inputData.CrossAreaList[CrossAreaNumberBar].Zm].Proc,
+                        inputData.FuncsList[inputData.CrossAreaList[CrossAreaNumberBar].Yp].Proc,
+                        inputData.FuncsList[inputData.CrossAreaList[CrossAreaNumberBar].Ym].Proc,
+                        inputData.FuncsList[inputData.MaterialList[materialNumberBar].E].Proc,
+                        inputData.FuncsList[inputData.MaterialList[materialNumberBar].G].Proc,
+                        inputData.FuncsList[inputData.MaterialList[materialNumberBar].aT].Proc,
+                        inputData.FuncsList[inputData.LoadList[LoadNumberBar].LoadF[0]].Proc,
+                        inputData.FuncsList[inputData.LoadList[LoadNumberBar].LoadF[1]].Proc,
+                        inputData.FuncsList[inputData.LoadList[LoadNumberBar].LoadF[2]].Proc,
+                        inputData.FuncsList[inputData.LoadList[LoadNumberBar].LoadM[0]].Proc,
+                        inputData.FuncsList[inputData.LoadList[LoadNumberBar].LoadM[1]].Proc,
+                        inputData.FuncsList[inputData.LoadList[LoadNumberBar].LoadM[2]].Proc,
+                        inputData.FuncsList[inputData.LoadList[LoadNumberBar].T0].Proc,
+                        inputData.FuncsList[inputData.LoadList[LoadNumberBar].Tz].Proc,
+                        inputData.FuncsList[inputData.LoadList[LoadNumberBar].Ty].Proc,
                         N1, N2, N3
                         ));
                     barCount++;
@@ -948,7 +941,7 @@ namespace CalcProcessor
                     X[BarNumber] = BoundTask.PrepareCauchy(0, currentBar.L, N, 129, new BarFunction(f, currentBar));
 
                     CalcProcessor.printAMatrix(X[BarNumber],
-                        "result\\X(" + Convert.ToString(BarNumber) + ")_" + Convert.ToString(Iteration) + "." + "txt");
+                        "result\\X(" + Convert.ToString(BarNumber) + ")_" + Convert.ToString(Iteration) + ".txt");
 
                     // j < 0 gives a zero vector, which is the particular solution under loads. j
                     // >= 0 gives a unit end displacement at position j, which is one stiffness
@@ -973,12 +966,12 @@ namespace CalcProcessor
                             // The first six entries are the negated state at the start of the bar
                             // and the last six are the state at the end, each combined with the
                             // fundamental solutions X[1..N] weighted by K.
-                            Kf[ki + 0] = -X[BarNumber][0][(ki) + 1, 0];
+                            Kf[ki + 0] = -X[BarNumber][0][ki + 1, 0];
                             Kf[ki + N / 2] = X[BarNumber][0][ki + 1, lX];
                         }
                         for (var ki = 0; ki < N / 2; ki++)
                         {
-                            for (var ji = (1); ji < N + 1; ji++)
+                            for (var ji = 1; ji < N + 1; ji++)
                             {
                                 Kf[ki + 0] -= X[BarNumber][ji][ki + 1, 0] * K[ji - 1];
                                 Kf[ki + N / 2] += X[BarNumber][ji][ki + 1, lX] * K[ji - 1];
@@ -1106,8 +1099,8 @@ namespace CalcProcessor
                         }
                     }
 
-                    CalcProcessor.printArray(Q[BarNumber], "result\\Q(" + Convert.ToString(BarNumber) + ")_" + Convert.ToString(Iteration) + "." + "txt");
-                    CalcProcessor.printMatrix(K[BarNumber], "result\\k(" + Convert.ToString(BarNumber) + ")_" + Convert.ToString(Iteration) + "." + "txt");
+                    CalcProcessor.printArray(Q[BarNumber], "result\\Q(" + Convert.ToString(BarNumber) + ")_" + Convert.ToString(Iteration) + ".txt");
+                    CalcProcessor.printMatrix(K[BarNumber], "result\\k(" + Convert.ToString(BarNumber) + ")_" + Convert.ToString(Iteration) + ".txt");
                 }
 
                 public inSDC(internalData Data, bool IsNull)
