@@ -125,7 +125,7 @@ namespace CalcProcessor
             return RK(RKk, CalculatedPoints, CalcI, I0, I1, f, F);
         }
 
-        public static list<double[]> NextIntegrationPoint(list<double[]> fList_,
+        public static list<double[]> NextIntegrationPoint(list<double[]> fList,
                                 double[,] CalculatedPoints,
                                 int CalcI,
                                 int I0,
@@ -136,7 +136,6 @@ namespace CalcProcessor
                                 int Order
                                )
         {
-            list<double[]> fList = fList_;
             // When fewer than Order steps have passed since I0, the history is too short for the
             // multistep weights, so a one-step Runge–Kutta step is used instead.
             if(CalcI - I0 >= Order)    fList = Adams_.apply(CalculatedPoints, CalcI, I0, I1, f, fList);

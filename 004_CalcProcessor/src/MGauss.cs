@@ -9,8 +9,8 @@ namespace CalcProcessor
       int L1 = Matrix.GetLength(0);
       int L2 = Matrix.GetLength(1);
       double[,] Tmp = new double[L1, L2];
-      for (int i = 0; (i < L1); ++i)
-        for (int j = 0; (j < L2); ++j)
+      for (int i = 0; i < L1; ++i)
+        for (int j = 0; j < L2; ++j)
           Tmp[i, j] = Matrix[i, j];
       return Tmp;
     }
@@ -19,7 +19,7 @@ namespace CalcProcessor
     {
       int L1 = Matrix.GetLength(0);
       T[] Tmp = new T[L1];
-      for (int i = 0; (i < L1); ++i)
+      for (int i = 0; i < L1; ++i)
         Tmp[i] = Matrix[i];
       return Tmp;
     }
@@ -102,7 +102,7 @@ namespace CalcProcessor
       else
       {
         double newDet = Matrix[Indexes[0], 0];
-        for (int i = 1; (i < m); ++i)
+        for (int i = 1; i < m; ++i)
           newDet *= Matrix[Indexes[i], i];
         return newDet;
       }
@@ -137,7 +137,7 @@ namespace CalcProcessor
     {
       // Odd parity negates; for example 3 swaps with diagonal product 6 gives -6.
       if ((PermutationCount & 0x1) != 0)
-        return (MultipleMainDiagonalElements(Matrix, Indexes) * -1);
+        return MultipleMainDiagonalElements(Matrix, Indexes) * -1;
       else
         return MultipleMainDiagonalElements(Matrix, Indexes);
     }
@@ -157,7 +157,7 @@ namespace CalcProcessor
       double[] X = new double[L1];
       for (int i = 0; i < L1; ++i)
         X[i] = 0.0;
-      for (int i = L1 - 1; (i >= 0); --i)
+      for (int i = L1 - 1; i >= 0; --i)
       {
         int ind = I[i];
         // The last column holds the right-hand side; a square matrix with no extra column would
@@ -166,10 +166,9 @@ namespace CalcProcessor
         double LastCoef = M[ind, i];
         double SumLeft = 0.0;
         // Back substitution needs X for every later logical row, so i runs from the bottom up.
-        for (int k = i + 1; (k < L1); ++k)
+        for (int k = i + 1; k < L1; ++k)
           SumLeft += M[ind, k] * X[k];
-        double XOther = SumLeft;
-        X[i] = (FreeCoef - XOther) / LastCoef;
+        X[i] = (FreeCoef - SumLeft) / LastCoef;
       }
       return new Nemerle.Builtins.Tuple<double[], double>(X, d);
     }
@@ -181,9 +180,7 @@ namespace CalcProcessor
 
     public static double[] Gauss(double[,] Matrix)
     {
-      Nemerle.Builtins.Tuple<double[], double> result = Gauss(CreateIndexArray(Matrix.GetLength(0)), MatrixCopy(Matrix), false, false, true, 0);
-      double[] x = result.Field0;
-      return x;
+      return Gauss(CreateIndexArray(Matrix.GetLength(0)), MatrixCopy(Matrix), false, false, true, 0).Field0;
     }
 
     private static void SubLine(int[] I, double[,] M, int L2, int i, int j)
@@ -196,11 +193,9 @@ namespace CalcProcessor
       // The eliminated entry is set to exactly zero instead of subtracting, so no rounding residue
       // remains below the diagonal.
       M[row2, i] = 0;
-      for (int l = i + 1; (l < L2); ++l)
+      for (int l = i + 1; l < L2; ++l)
       {
-        int row = row2;
-        int col = l;
-        M[row, col] = M[row, col] - M[row1, l] * k;
+        M[row2, l] = M[row2, l] - M[row1, l] * k;
       }
     }
   }
