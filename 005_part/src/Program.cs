@@ -47,8 +47,7 @@ static internal class Program
         {
             for (int j = 0; j < M.GetLength(1); j++)
             {
-                double s = (M[ind[i], j]);
-                Console.Write(ToStr(s));
+                Console.Write(ToStr(M[ind[i], j]));
             }
             Console.WriteLine("");
         }
@@ -58,8 +57,7 @@ static internal class Program
     {
         for (int i = 0; i < M.GetLength(0); i++)
         {
-            double s = M[i];
-            Console.Write(ToStr(s));
+            Console.Write(ToStr(M[i]));
         }
         Console.WriteLine("");
     }
@@ -159,16 +157,16 @@ static internal class Program
     }
     sealed class AdamsStep : IntegrationStep
     {
-        public override list<double[]> apply(double[,] A, int l, int r, int o, Derivative f, list<double[]> C)
+        public override list<double[]> apply(double[,] CalculatedPoints, int CalcI, int I0, int I1, Derivative f, list<double[]> fList)
         {
-            return IntegrationSchems.Adamsn(IntegrationSchems.Adams5k, IntegrationSchems.Adams5c, A, l, r, o, f, C);
+            return IntegrationSchems.Adamsn(IntegrationSchems.Adams5k, IntegrationSchems.Adams5c, CalculatedPoints, CalcI, I0, I1, f, fList);
         }
     }
     sealed class RK4Step : IntegrationStep
     {
-        public override list<double[]> apply(double[,] A, int l, int r, int o, Derivative f, list<double[]> C)
+        public override list<double[]> apply(double[,] CalculatedPoints, int CalcI, int I0, int I1, Derivative f, list<double[]> fList)
         {
-            return IntegrationSchems.RK4(A, l, r, o, f, C);
+            return IntegrationSchems.RK4(CalculatedPoints, CalcI, I0, I1, f, fList);
         }
     }
     static void TestЗадачиКоши()
@@ -180,20 +178,20 @@ static internal class Program
         // order of convergence.
         int N = 11;
         double E = Math.E;
-        double e16164 = Math.Abs(GetExp(N, 1, Adams, RK4, 5) - E);
-        double e32328 = Math.Abs(GetExp(N * 2, 1, Adams, RK4, 5) - E);
-        double e160164 = Math.Abs(GetExp(N * 20, 1, Adams, RK4, 5) - E);
-        double e320164 = Math.Abs(GetExp(N * 40, 1, Adams, RK4, 5) - E);
-        double e500500 = Math.Abs(GetExp(N, 1, Adams, RK4, 500) - E);
-        double e1000500 = Math.Abs(GetExp(N * 2, 1, Adams, RK4, 500) - E);
-        double e10000500 = Math.Abs(GetExp(N * 20, 1, Adams, RK4, 500) - E);
-        double e100000500 = Math.Abs(GetExp(N * 40, 1, Adams, RK4, 500) - E);
-        double p1 = e16164 / e32328;
-        double p2 = e32328 / e160164;
-        double p3 = e160164 / e320164;
-        double p4 = e500500 / e1000500;
-        double p5 = e1000500 / e10000500;
-        double p6 = e10000500 / e100000500;
+        double e5_N = Math.Abs(GetExp(N, 1, Adams, RK4, 5) - E);
+        double e5_2N = Math.Abs(GetExp(N * 2, 1, Adams, RK4, 5) - E);
+        double e5_20N = Math.Abs(GetExp(N * 20, 1, Adams, RK4, 5) - E);
+        double e5_40N = Math.Abs(GetExp(N * 40, 1, Adams, RK4, 5) - E);
+        double e500_N = Math.Abs(GetExp(N, 1, Adams, RK4, 500) - E);
+        double e500_2N = Math.Abs(GetExp(N * 2, 1, Adams, RK4, 500) - E);
+        double e500_20N = Math.Abs(GetExp(N * 20, 1, Adams, RK4, 500) - E);
+        double e500_40N = Math.Abs(GetExp(N * 40, 1, Adams, RK4, 500) - E);
+        double p1 = e5_N / e5_2N;
+        double p2 = e5_2N / e5_20N;
+        double p3 = e5_20N / e5_40N;
+        double p4 = e500_N / e500_2N;
+        double p5 = e500_2N / e500_20N;
+        double p6 = e500_20N / e500_40N;
         // For a fourth-order method, doubling the number of points should shrink the error by
         // about 16, and twentyfold by about 20^4, or 160000. The thresholds sit below those values
         // to leave slack. With Order 500 the bounds are lower, 14 and 500.
@@ -209,14 +207,14 @@ static internal class Program
     }
     sealed class BoundTaskDerivative : BoundDerivative
     {
-        public override double[] apply(bool a, int p, int i, int s, double h, double[] B)
+        public override double[] apply(bool notFirst, int CalcI, int I0, int I1, double x, double[] y)
         {
-            // The flag picks one of two right-hand sides over the state B. The second adds the
-            // step value h to the first component.
-            if (a)
-                return new double[2] { B[0], B[1] + B[0] };
+            // The flag picks one of two right-hand sides over the state y. The second adds the
+            // coordinate x to the first component.
+            if (notFirst)
+                return new double[2] { y[0], y[1] + y[0] };
             else
-                return new double[2] { B[0] + h, B[1] + B[0] };
+                return new double[2] { y[0] + x, y[1] + y[0] };
         }
     }
     static void TestBoundTask()
@@ -245,7 +243,7 @@ static internal class Program
         double[] ekx1 = new double[M];
         for (int i = 0; i < M; i++)
         {
-            double x = (double)i / (double)(M-1);
+            double x = (double)i / (M-1);
             // Compares against the closed-form solutions for each boundary-value set. NaN is
             // tested explicitly because a NaN error would pass the "> 1e-7" test.
             ek1[i] = 2*Math.Exp(x) - x - 1 - R1x[1, i];
@@ -270,7 +268,7 @@ static internal class Program
         {
             for (int i = 0; i < M; i++)
             {
-                double x = (double)i / (double)(M - 1);
+                double x = (double)i / (M - 1);
                 ek2[i] = 2 * Math.Exp(x) * x - Math.Exp(x) * (Math.Exp(1) + 3) / Math.Exp(1) + x + 2 - R1x[2, i];
                 ekx2[i] = 3 * Math.Exp(x) * x - Math.Exp(x) * (3 * Math.Exp(1) + 2) / Math.Exp(1) + x + 2 - R2x[2, i];
                 if ((Math.Abs(ek2[i]) > 1e-7 || double.IsNaN(ek2[i])))
@@ -436,7 +434,7 @@ static internal class Program
         {
             this.k = k;
         }
-        public override double[] apply(int id, int occurrence_depth, int index, double value, double[] y)
+        public override double[] apply(int CalcI, int I0, int I1, double x, double[] y)
         {
             return new double[1] { k * y[0] };
         }
@@ -457,7 +455,7 @@ static internal class Program
         A[1,0] = 1;
         // prev starts as the empty list and carries earlier derivative values between steps. This
         // lets NextIntegrationPoint seed with RK steps before switching to Adams.
-        list<double[]> prev = (list<double[]>)list<double[]>.Nil._N_constant_object;
+        list<double[]> prev = list<double[]>.Nil._N_constant_object;
         for (int i = 1; i < L; i++)
         {
             // Points run from 0 up to exactly 1 at i = L - 1. L must be at least 2, or the divisor
